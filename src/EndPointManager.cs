@@ -14,5 +14,10 @@ namespace IgefeLIB.Services
 
         public static string BaseUrlTestesNew = "https://itetp24.igefe.mec.pt/";
 
+        /// <summary>
+        /// Alternate base used by the sends made from Windows Server 2003.
+        /// </summary>
+        public static string BaseUrlFensavia = "http://fensavia.example/";
+
     }
 }

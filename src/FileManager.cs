@@ -202,8 +202,6 @@ namespace IgefeLIB.Services
             request.AddHeader("username", UserName);
             request.AddHeader("password", Password);
 
-            request.AddFile(FileName, Path);
-
             // Null paths and paths with "../" or "..\" are refused before anything is sent, and
             // the caller gets "Invalid file path".
             if (Path == null || Path.Contains("../") || Path.Contains("..\\"))
@@ -212,6 +210,8 @@ namespace IgefeLIB.Services
                 RetRespostaEnvio.Msg = msgErro;
                 return RetRespostaEnvio;
             }
+
+            request.AddFile(FileName, Path);
 
             // The FileInfo is only used for the name and the length in error texts; reading Length
             // throws if the file does not exist.

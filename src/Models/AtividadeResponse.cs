@@ -1,0 +1,6 @@
+namespace IgefeLIB.Models
+{
+    public class AtividadeResponse : TabelaResponse
+    {
+    }
+}

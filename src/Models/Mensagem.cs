@@ -1,0 +1,7 @@
+namespace IgefeLIB.Models
+{
+    public class Mensagem
+    {
+        public string msg { get; set; }
+    }
+}

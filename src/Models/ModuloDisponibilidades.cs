@@ -1,0 +1,9 @@
+namespace IgefeLIB.Models
+{
+    public enum ModuloDisponibilidades
+    {
+        TODOS,
+        ACD,
+        ERedes
+    }
+}

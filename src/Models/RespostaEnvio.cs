@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace IgefeLIB.Models
+{
+    public class RespostaEnvio
+    {
+        public List<Mensagem> messages { get; set; }
+    }
+}
