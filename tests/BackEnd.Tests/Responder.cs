@@ -8,11 +8,19 @@ using IgefeLIB.Services;
 
 namespace BackEnd.Tests;
 
-public record Pedido(string Metodo, string Caminho, NameValueCollection Query, NameValueCollection Headers, string Corpo);
+public delegate bool EnvioJson(string json, ref string msg);
+public delegate bool EnvioFicheiro(string path, string fileName, ref string msg);
+
+public record Pedido(string Metodo, string Caminho, NameValueCollection Query, NameValueCollection Headers, string Corpo)
+{
+    /// <summary>The path and the query parameters that are not credentials, in the order sent.</summary>
+    public string Endereco =>
+        Caminho + "?" + string.Join("&", Query.AllKeys.Where(k => k != "username" && k != "password").Select(k => k + "=" + Query[k]));
+}
 
 /// <summary>
-/// A responder on 127.0.0.1 that records each request and answers what the test sets. Each of
-/// EndPointManager's bases points at it under its own prefix, so a route also tells the base.
+/// Records each request on 127.0.0.1 and answers what the test sets. Each base of EndPointManager
+/// points at it under its own prefix, so a route also tells the base.
 /// </summary>
 public sealed class Responder : IDisposable
 {
@@ -56,7 +64,6 @@ public sealed class Responder : IDisposable
         }
     }
 
-    /// <summary>A temporary file with the given text, for the file sends.</summary>
     public static string Ficheiro(string texto)
     {
         var caminho = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
