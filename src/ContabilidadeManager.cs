@@ -313,9 +313,8 @@ namespace IgefeLIB.Services
 
         public Resultado<RespostaEnvio> EnviaReconciliacaoBancaria(ReconcBancaria Dados, bool EnvioParaTestes)
         {
-            // Credentials are always the production set, even when EnvioParaTestes sends the data
-            // to the test base URL.
-            Credenciais credenciais = CredentialManager.GetCredencialPrograma(Programa.Contabilidade, Testes: false);
+            // EnvioParaTestes picks both the credential set and the base URL.
+            Credenciais credenciais = CredentialManager.GetCredencialPrograma(Programa.Contabilidade, Testes: EnvioParaTestes);
             if (credenciais == null)
             {
                 return new Resultado<RespostaEnvio>

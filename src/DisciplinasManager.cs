@@ -40,10 +40,9 @@ namespace IgefeLIB.Services
                 //Buscar dados de login
                 Credenciais credenciais = CredentialManager.GetCredencialPrograma(Credenciais.Programa.Alunos, Testes: false);
 
-                // With no credentials it returns without loading, leaving the list null. The
-                // lookup methods below then throw when they use it.
+                // With no credentials nothing is loaded, and every lookup throws this exception.
                 if (credenciais == null)
-                    return;
+                    throw new Exception("As credenciais são inválidas");
 
                 Dictionary<string, string> parametros = new Dictionary<string, string>();
                 parametros.Add("username", credenciais.UserName);

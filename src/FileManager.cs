@@ -202,9 +202,9 @@ namespace IgefeLIB.Services
             request.AddHeader("username", UserName);
             request.AddHeader("password", Password);
 
-            // Null paths and paths with "../" or "..\" are refused before anything is sent, and
-            // the caller gets "Invalid file path".
-            if (Path == null || Path.Contains("../") || Path.Contains("..\\"))
+            // Null paths, paths with "../" or "..\" and missing files are refused before anything
+            // is sent, and the caller gets "Invalid file path".
+            if (Path == null || Path.Contains("../") || Path.Contains("..\\") || !File.Exists(Path))
             {
                 msgErro = "Invalid file path";
                 RetRespostaEnvio.Msg = msgErro;
@@ -213,8 +213,7 @@ namespace IgefeLIB.Services
 
             request.AddFile(FileName, Path);
 
-            // The FileInfo is only used for the name and the length in error texts; reading Length
-            // throws if the file does not exist.
+            // The FileInfo is only used for the name and the length in error texts.
             var fd = new FileInfo(Path);
 
             var restResponse = client.Execute<RespostaEnvio>(request);

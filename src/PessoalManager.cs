@@ -50,7 +50,7 @@ namespace IgefeLIB.Services
             msg = "";
             // The message is cleared first so that an earlier value never survives into this
             // call's result.
-            return SetEnvio(json, "apex/igefe/addnd/addnd_assiduidade", ref msg);
+            return SetEnvio(json, "ords/igefe/addnd/addnd_assiduidade", ref msg);
         }
 
         public bool EnviarPessoas(string Path, string FileName, ref string Msg)
@@ -78,7 +78,7 @@ namespace IgefeLIB.Services
         {
             msg = "";
 
-            return SetEnvio(json, "apex/igefe/addnd/addnd_pessoas", ref msg);
+            return SetEnvio(json, "ords/igefe/addnd/addnd_pessoas", ref msg);
         }
 
 
@@ -107,7 +107,7 @@ namespace IgefeLIB.Services
         {
             msg = "";
 
-            return SetEnvio(json, "apex/igefe/addnd/addnd_tempos_servico", ref msg);
+            return SetEnvio(json, "ords/igefe/addnd/addnd_tempos_servico", ref msg);
         }
 
 
@@ -135,7 +135,7 @@ namespace IgefeLIB.Services
         {
             msg = "";
 
-            return SetEnvio(json, "apex/igefe/addnd/addnd_recibos", ref msg);
+            return SetEnvio(json, "ords/igefe/addnd/addnd_recibos", ref msg);
         }
 
         public bool EnvioTestesFicheiro(PessoalManager.EndPoint Ep,
@@ -264,8 +264,8 @@ namespace IgefeLIB.Services
                 endPoint = "apex/igefe/addnd/";
             }
 
-            // Production credentials are used whatever the value of EnvioParaEnderecoTestes.
-            Credenciais cred = CredentialManager.GetCredencialPrograma(Credenciais.Programa.Pessoal, false);
+            // The test credentials go with the test address, the production ones with production.
+            Credenciais cred = CredentialManager.GetCredencialPrograma(Credenciais.Programa.Pessoal, EnvioParaEnderecoTestes);
             if (cred == null)
             {
                 Msg = "As credenciais são inválidas";

@@ -105,6 +105,14 @@ public class ContabilidadeManagerTests
         Assert.True(contabilidade.EnviaReconciliacaoBancaria(new ReconcBancaria { saldo_bancario = 100.25m }, false).Success);
         Assert.Equal("/prod/ords/igefe/sync/reconciliacao_bancaria", r.Ultimo.Caminho);
         Assert.Contains("\"saldo_bancario\":100.25", r.Ultimo.Corpo);
+        try
+        {
+            // The test address takes the test credentials alone.
+            CredentialManager.GetListaCredenciais().RemoveAll(c => !c.Testes);
+            Assert.True(contabilidade.EnviaReconciliacaoBancaria(new ReconcBancaria(), true).Success);
+            Assert.Equal("/testes/ords/igefe/sync/reconciliacao_bancaria", r.Ultimo.Caminho);
+        }
+        finally { CredentialManager.Inicializar(); }
     }
 
     [Fact]

@@ -22,10 +22,10 @@ public class PessoalManagerTests
         };
         var jsons = new (EnvioJson, string)[]
         {
-            (pessoal.EnviarAssiduidade, "/prod/apex/igefe/addnd/addnd_assiduidade"),
-            (pessoal.EnviarPessoas, "/prod/apex/igefe/addnd/addnd_pessoas"),
-            (pessoal.EnviarTempoServico, "/prod/apex/igefe/addnd/addnd_tempos_servico"),
-            (pessoal.EnviarRecibos, "/prod/apex/igefe/addnd/addnd_recibos"),
+            (pessoal.EnviarAssiduidade, "/prod/ords/igefe/addnd/addnd_assiduidade"),
+            (pessoal.EnviarPessoas, "/prod/ords/igefe/addnd/addnd_pessoas"),
+            (pessoal.EnviarTempoServico, "/prod/ords/igefe/addnd/addnd_tempos_servico"),
+            (pessoal.EnviarRecibos, "/prod/ords/igefe/addnd/addnd_recibos"),
         };
 
         foreach (var (envio, rota) in ficheiros)
@@ -50,8 +50,14 @@ public class PessoalManagerTests
 
         Assert.True(pessoal.EnviarCessacaoFuncoes(ficheiro, "cessacao", false, ref msg));
         Assert.Equal("/prod/ords/igefe/addnd/addnd_cessacao_funcoes", r.Ultimo.Caminho);
-        Assert.True(pessoal.EnviarCessacaoFuncoes(ficheiro, "cessacao", true, ref msg));
-        Assert.Equal("/testes/apex/igefe/addnd/addnd_cessacao_funcoes", r.Ultimo.Caminho);
+        try
+        {
+            // The test address takes the test credentials alone.
+            CredentialManager.GetListaCredenciais().RemoveAll(c => !c.Testes);
+            Assert.True(pessoal.EnviarCessacaoFuncoes(ficheiro, "cessacao", true, ref msg));
+            Assert.Equal("/testes/apex/igefe/addnd/addnd_cessacao_funcoes", r.Ultimo.Caminho);
+        }
+        finally { CredentialManager.Inicializar(); }
         Assert.True(pessoal.EnviarCessacaoFuncoes("{}", ref msg));
         Assert.Equal("/prod/ords/igefe/addnd/addnd_cessacao_funcoes", r.Ultimo.Caminho);
         Assert.Equal("{}", r.Ultimo.Corpo);
