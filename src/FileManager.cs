@@ -30,13 +30,13 @@ namespace IgefeLIB.Services
 
             // Only the last segment after the final '/' is looked up, so
             // "apex/igefe/addnd/addnd_recibos" gives "addnd_recibos" and the text "Recibos".
-            var stringendpoints = endPointOuFicheiro.Split('/');
+            var segmentos = endPointOuFicheiro.Split('/');
             // The extension is dropped before the lookup, so a name such as "addnd_pessoas.xml"
             // still matches its "addnd_pessoas" entry.
-            var nomeFicheiroComidx = Path.GetFileNameWithoutExtension(stringendpoints[stringendpoints.Length - 1]);
+            var nomeSemExtensao = Path.GetFileNameWithoutExtension(segmentos[segmentos.Length - 1]);
 
             string descricao;
-            if (DescricoesEndPoint.TryGetValue(nomeFicheiroComidx, out descricao))
+            if (DescricoesEndPoint.TryGetValue(nomeSemExtensao, out descricao))
                 return descricao;
             // Anything not in the table comes back unchanged, so an unknown endpoint still shows
             // its raw path in messages.
