@@ -53,9 +53,7 @@ namespace IgefeLIB.Services
 
             // The json string goes to FileManager as file content. Any failure text is left in msg
             // by reference.
-            var resp = fileManager.EnviarFicheiro(url, endpoint, credenciais, json, false, ref msg);
-
-            return resp;
+            return fileManager.EnviarFicheiro(url, endpoint, credenciais, json, false, ref msg);
         }
 
         public bool EnviarRequisicaoFundos(string json, ref string msg)
@@ -144,9 +142,7 @@ namespace IgefeLIB.Services
             // The final path is "ords/igefe/sync/" plus the enum description. For
             // ControloOrcamentalPropostaOrcamento this gives
             // "ords/igefe/sync/controloorcamental/setPropostaOrcamento".
-            var resp = fileManager.EnviarFicheiro(url, endPoint + Utils.GetEnumDescription(Ep), credenciais, Path, FileName, false, ref Msg);
-
-            return resp;
+            return fileManager.EnviarFicheiro(url, endPoint + Utils.GetEnumDescription(Ep), credenciais, Path, FileName, false, ref Msg);
         }
 
         public bool EnvioPropostaOrcamento(string json, ref string msg)
