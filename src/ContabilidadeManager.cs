@@ -293,12 +293,12 @@ namespace IgefeLIB.Services
 
             // The POST helper takes an explicit base URL, so the environment is picked here and
             // not inside Utils.
-            var _baseUrl = EndPointManager.BaseUrlProducao;
+            var baseUrl = EndPointManager.BaseUrlProducao;
             if (Testes)
-                _baseUrl = EndPointManager.BaseUrlTestesNew;
+                baseUrl = EndPointManager.BaseUrlTestesNew;
 
             var endPoint = "ords/igefe/manuais/setNumeroCompromissoUO";
-            return Utils.POSTdadosV1(_baseUrl, endPoint, Compromissos, parametros);
+            return Utils.POSTdadosV1(baseUrl, endPoint, Compromissos, parametros);
         }
 
         public bool EnviarRequisicaoFundosDetalhes(string json, ref string msg)
@@ -322,12 +322,12 @@ namespace IgefeLIB.Services
             parametros.Add("username", credenciais.UserName);
             parametros.Add("password", credenciais.Password);
 
-            var _baseUrl = EndPointManager.BaseUrlProducao;
+            var baseUrl = EndPointManager.BaseUrlProducao;
             if (EnvioParaTestes)
-                _baseUrl = EndPointManager.BaseUrlTestesNew;
+                baseUrl = EndPointManager.BaseUrlTestesNew;
 
             var endPoint = "ords/igefe/sync/reconciliacao_bancaria";
-            return Utils.POSTdadosV1(_baseUrl, endPoint, Dados, parametros);
+            return Utils.POSTdadosV1(baseUrl, endPoint, Dados, parametros);
         }
 
         public Resultado<DocumentoReceita> GetDocumentoReceita(string UO, int ano, int nif, string n_doc)
